@@ -3,6 +3,50 @@ using System.Windows.Forms;
 
 namespace MouseUpdater
 {
+    public enum eState
+    {
+        STATE_NULL,
+        STATE_WAITING_DEVICE,
+        STATE_WAITING_USER1,
+        STATE_WAITING_DRIVER,
+        STATE_WAITING_BOOTLOADER,
+        STATE_ERASING_FLASH,
+        STATE_PROCESSING_DATA,
+        STATE_DOWNLOADING,
+        STATE_WAITING_USER2,
+        STATE_FAILED
+    }
+
+    public enum eEvent
+    {
+        EVENT_STARTED,
+        EVENT_UPDATE_BUTTON,
+        EVENT_UPDATE_STARTED,
+        EVENT_DEVICE_DETECT,
+        EVENT_DEVICE_START_START,
+        EVENT_DEVICE_START_DONE,
+        EVENT_DEVICE_REMOVE,
+        EVENT_BOOTLOADER_DETECT,
+        EVENT_BOOTLOADER_SWITCH_START,
+        EVENT_BOOTLOADER_SWITCH_DONE,
+        EVENT_BOOTLOADER_READY,
+        EVENT_BOOTLOADER_ARRIVAL,
+        EVENT_BOOTLOADER_REMOVE,
+        EVENT_ERASE_FLASH_START,
+        EVENT_ERASE_FLASH_DONE,
+        EVENT_ERASE_FLASH_FAIL,
+        EVENT_PROCESS_DATA_START,
+        EVENT_PROCESS_DATA_END,
+        EVENT_DOWNLOAD_DATA_START,
+        EVENT_DOWNLOAD_DATA_END,
+        EVENT_UPDATE_FINISHED,
+        EVENT_FW_IS_CURRENT,
+        EVENT_NEXT_BUTTON,
+        EVENT_TIMEOUT,
+        EVENT_UPDATE_FAILED,
+        EVENT_STATE_CHANGE
+    }
+
     public class UpdaterEvent : EventArgs
     {
         private eEvent Event;

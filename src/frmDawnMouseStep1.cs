@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using CyUSB;
 using SmoothProgressBar;
 using MouseUpdater.Properties;
 using Microsoft.Win32;

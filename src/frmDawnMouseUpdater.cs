@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Diagnostics;
 using System.Windows.Forms;
-using FslWinUSBLib;
 using System.Threading;
 using CustomShapedFormRegion;
 

@@ -127,7 +127,7 @@ internal partial class frmLynnMouseUpdater : Form
     // Forces the hidden button and the empty bar to paint before DoEvent runs.
     Refresh();
     stateHandler.DoEvent(eEvent.EVENT_UPDATE_BUTTON);
-    CLogger.getInstance().writeLog("ButtonUpdate() start", logLevel.EXCESSIVE);
+    CLogger.getInstance().writeLog("ButtonUpdate() start", eLogLevel.LEVEL_EXCESSIVE);
   }
 
   private void ButtonNext_Click(object sender, EventArgs e)
@@ -310,7 +310,7 @@ internal partial class frmLynnMouseUpdater : Form
       ButtonNext.Focus();
     }
     ButtonClose_Show(true);
-    CLogger.getInstance().writeLog("Update Done", logLevel.EXCESSIVE);
+    CLogger.getInstance().writeLog("Update Done", eLogLevel.LEVEL_EXCESSIVE);
     Refresh();
   }
   //~~~« FINISH UPDATE »---

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
 using SmoothProgressBar;
-using Common;
+using static MouseUpdater.Common;
 
 namespace MouseUpdater
 {

@@ -40,7 +40,7 @@ namespace MouseUpdater.Prinetor
             mouseUpdater = new DeviceUpdater(ref stateHandler, ref mouseDevice, ref fsBootloader, dbCheckVersion);
             PrinetorForms.Add(new frmPrinetorMouseStep2());
             PrinetorForms.Add(new frmPrinetorMouseUpdater(ref mouseUpdater, ref stateHandler, ref deviceListener));
-            PrinetorForms.Add(new frmFinishPrinetorUpdater());
+            PrinetorForms.Add(new frmFinishLynnUpdater());
             currForm = PrinetorForms.First();
             currIdx = PrinetorForms.IndexOf(currForm);
             // Only the first form is hooked here. Each later form is hooked when OnFormClosed
