@@ -74,9 +74,12 @@ namespace MouseUpdater
         /// </summary>
         public void Process(ref Message m)
         {
+            if (m.Msg != WM_DEVICECHANGE)
+            {
+                return;
+            }
             int change = m.WParam.ToInt32();
-            if (m.Msg != WM_DEVICECHANGE || (change != DBT_DEVICEARRIVAL && change != DBT_DEVICEREMOVECOMPLETE)
-                || Marshal.ReadInt32(m.LParam, 4) != DBT_DEVTYP_DEVICEINTERFACE)
+            if ((change != DBT_DEVICEARRIVAL && change != DBT_DEVICEREMOVECOMPLETE) || Marshal.ReadInt32(m.LParam, 4) != DBT_DEVTYP_DEVICEINTERFACE)
             {
                 return;
             }
