@@ -121,10 +121,10 @@ namespace MouseUpdater.Tests
         }
 
         [Theory]
-        [InlineData("ChineseSimplified", "zh-CN")]
-        [InlineData("English", "")]
-        [InlineData(null, "")]
-        public void Language_in_the_registry_gives_the_windows_their_culture(string language, string culture)
+        [InlineData("ChineseSimplified", "zh-CN", "下一步")]
+        [InlineData("English", "", "Next")]
+        [InlineData(null, "", "Next")]
+        public void Language_in_the_registry_gives_the_windows_their_culture(string language, string culture, string next)
         {
             const string key = @"SOFTWARE\Ixtelin\Mamba\FirmwareUpdater";
             try
@@ -136,6 +136,7 @@ namespace MouseUpdater.Tests
                 using (Wizard wizard = new Wizard("bootloader"))
                 {
                     Assert.Equal(culture, wizard.WindowsCulture);
+                    Assert.Equal(next, wizard.Find("Button1").Text);
                 }
             }
             finally
