@@ -63,6 +63,7 @@ namespace MouseUpdater
                 // read instead.
                 if(name.Length == 0)
                 {
+                    key.Close();
                     key = Registry.LocalMachine.OpenSubKey(registryKey_64);
                     name = key.GetValueNames();
                 }
@@ -77,6 +78,7 @@ namespace MouseUpdater
                         break;
                     }
                 }
+                key.Close();
             }
             catch (Exception e)
             {

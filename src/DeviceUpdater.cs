@@ -187,9 +187,9 @@ namespace MouseUpdater
                 stateHandler.DoEvent(eEvent.EVENT_DEVICE_START_DONE);
             }
 
-            // Repeats EnterICP until GetVersion returns 0, meaning the mouse no longer answers as
-            // a mouse. If the version is already 0, the loop is skipped and the switch counts as
-            // done.
+            // Repeats EnterICP, for up to 20 tries, until GetVersion returns 0, meaning the mouse
+            // no longer answers as a mouse. If the version is already 0, the loop is skipped and the
+            // switch counts as done.
             int i = 0;
             stateHandler.DoEvent(eEvent.EVENT_BOOTLOADER_SWITCH_START);
             while (version != 0)
@@ -212,18 +212,22 @@ namespace MouseUpdater
 
                 Application.DoEvents();
                 i++;
-                // The failure is only logged at 20 tries. The loop goes on, but SWITCH_DONE is
-                // then never raised.
-                if (i == 20)
+                // The switch fails after 20 tries.
+                if (i == 20 && version != 0)
                 {
                     CLogger.getInstance().writeLog("Enter Bootloader - FAILED", 2);
+                    break;
                 }
                 if (Common.bExiting) break;
             }
 
-            if (i < 20)
+            if (version == 0)
             {
                 stateHandler.DoEvent(eEvent.EVENT_BOOTLOADER_SWITCH_DONE);
+            }
+            else
+            {
+                stateHandler.DoEvent(eEvent.EVENT_UPDATE_FAILED);
             }
             return;
 
@@ -277,7 +281,8 @@ namespace MouseUpdater
             }
             else
             {
-                // Only this PID takes the bootloader switch path.
+                // This PID takes the bootloader switch path at once; other PIDs take it only for
+                // older firmware.
                 if (DeviceVidPid.GetPid() == "000A") //switch to Bootloader
                 {
                     EnterBootloader();
@@ -292,6 +297,7 @@ namespace MouseUpdater
                     {
                         if (version != dbCheckVersion)
                         {
+                            EnterBootloader();
                         }
                         else
                         {
@@ -314,6 +320,7 @@ namespace MouseUpdater
                     }
                 }
             }
+            return;
 
             UPDATE_DONT_REQUIRED:
             {

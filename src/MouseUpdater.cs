@@ -208,7 +208,7 @@ namespace MouseUpdater
                 success = fnWinusb_ControlIn(CONTROL_REQUEST, 0, 0, 2, response);
 
                 *checksumMCU = response[0] * 256 + response[1];
-                return true;
+                return success;
             }
             return false;
         }
@@ -383,6 +383,7 @@ namespace MouseUpdater
         {
             int longitud, posicion, direccion;   // Longitud de Bytes, Posicion en el archivo, Direccion a programar
             byte[] datos = new byte[WINUSB_DATA_SIZE];
+            byte[] estado = new byte[1];
             String txtTmp;
             String txtByte;
             int longIndex = 0;
@@ -477,8 +478,8 @@ namespace MouseUpdater
                         // log only fires when no 0x01 came.
                         for (TimeOut = 0; (TimeOut < 20)&&!longTransferida; TimeOut++)
                         {
-                            success = fnWinusb_ControlIn(comprueba, 0, 0, 1, datos);
-                            if (success && datos[0] == 0x01)
+                            success = fnWinusb_ControlIn(comprueba, 0, 0, 1, estado);
+                            if (success && estado[0] == 0x01)
                             {
                                 longTransferida = true;     // Envió al microcontrolador
                                 TimeOut = 0;
@@ -502,19 +503,17 @@ namespace MouseUpdater
                     if (iRetry >= 2) success = true;
                 }
 
-                // Running out of retries leaves the frame failed. The outer loop still goes on to
-                // the next frame, and only the final flag decides the result.
-                if (iRetry >= CHECKSUM_MAX_RETRY)
+                // A frame left unacknowledged after its retries ends the programming as failed.
+                if (!longTransferida)
                 {
-                    longTransferida = false;
+                    break;
                 }
                 else
                 {
                     longTransferirpasada++;
                 }
 
-                // After 7251 sent frames, the transfer is counted as complete no matter how the
-                // last frame ended.
+                // After 7251 acknowledged frames, the transfer is counted as complete.
                 if (longTransferirpasada >= 7251)
                     longTransferida = true;
             }

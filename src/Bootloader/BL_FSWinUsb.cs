@@ -244,15 +244,15 @@ namespace MouseUpdater.Bootloader
             int iTries = 0;
             bool bRetIn; 
             ushort Addr;
-            // Erases 512-byte pages from 4096 up to 64000; Addr reaches 64000 only after the loop,
-            // so the progress reaches about 1.07 rather than 1.0.
+            // Erases 512-byte pages from 4096 up to 64000; the progress runs from 0 at the first
+            // page to 1.0 at the last.
             ushort addr_end = 64000;
             ushort addr_start = 4096;
             float divisor = (1.0f / (addr_end - addr_start));
             for (Addr = addr_start; Addr <= addr_end; Addr += 512)
             {
                 CLogger.getInstance().writeLog("Erasing flash...");
-                float process = (float)((float)Addr * divisor);
+                float process = (float)((float)(Addr - addr_start) * divisor);
                 stateHandler.DoProgress(process);
 
                 low = Addr;
@@ -283,7 +283,7 @@ namespace MouseUpdater.Bootloader
                     {
                         if (fnWinusb_ControlOut(deleteCmd, length, low, 0, data))
                         {
-                            for (; j < 20 && !bAcked; j++)
+                            for (j = 0; j < 20 && !bAcked; j++)
                             {
                                 bRetIn = fnWinusb_ControlIn(statusCmd, 0, 0, 1, data);
                                 if (bRetIn && data[0] == 0x01)
@@ -296,11 +296,14 @@ namespace MouseUpdater.Bootloader
                         }
                         ++iTries;
                     }
+                    if (!bAcked)
+                    {
+                        break;
+                    }
                 }
             }
-            // Addr is always past addr_end when the loop ends, so this branch is taken whether or
-            // not pages were acknowledged.
-            if (Addr >= addr_end) // erase finished
+            // Addr is past addr_end only when every page was acknowledged.
+            if (Addr > addr_end) // erase finished
             {
                 CLogger.getInstance().writeLog("Erase finished (fnEraseFlash)");
                 stateHandler.DoEvent(eEvent.EVENT_ERASE_FLASH_DONE);
@@ -435,6 +438,7 @@ namespace MouseUpdater.Bootloader
             int low, high;
             uint size;
             byte[] data = new byte[8];
+            byte[] status = new byte[1];
             string bufflng;
             int find = 0;
             bool bRetOut;
@@ -503,7 +507,7 @@ namespace MouseUpdater.Bootloader
                             bRetOut = true;
                         }
                         // control to not write on reset addr
-                        if (cmd == statusCmd && high >= 64512)
+                        if ((cmd == writeCmd || cmd == verifyCmd) && high >= 64512)
                         {
                             bAcked = true;
                             txtStep = "";
@@ -516,8 +520,8 @@ namespace MouseUpdater.Bootloader
                         {
                             for (int j = 0; j < 20 && !bAcked; j++)
                             {
-                                bRetOut = fnWinusb_ControlIn(statusCmd, 0, 0, 1, data);
-                                if (bRetOut && data[0] == 0x01)
+                                bRetOut = fnWinusb_ControlIn(statusCmd, 0, 0, 1, status);
+                                if (bRetOut && status[0] == 0x01)
                                 {
                                     bAcked = true;
                                     j = 0;
@@ -538,18 +542,22 @@ namespace MouseUpdater.Bootloader
                     {
                         iProg++;
                     }
-                    // Returns true when the last block is acknowledged, without raising
-                    // EVENT_DOWNLOAD_DATA_END or calling DeInit.
+                    // A block left unacknowledged fails the download.
+                    if (!bAcked)
+                    {
+                        return false;
+                    }
+                    // Ends the loop when the last block is acknowledged.
                     if (txtStep.Length < 2)
                     {
                         if (bAcked)
                         {
-                            return true;
+                            break;
                         }
                     }
                 }
             }
-            // Reached only when the last block fell in the skipped range or was not acknowledged.
+            // The download is complete when every block is used up and the last one acknowledged.
             if (txtStep.Length < 2)
             {
                 if (bAcked)

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using CustomShapedFormRegion;
@@ -65,7 +67,49 @@ namespace MouseUpdater.Tests
                 "08F800F8070102030405060708 " +
                 "081A001A074420823CFDE6F1C2 081A081A0F6B30F90EC7DD01E4 " +
                 "081A101A17887534A20F0B0D04 081A181A1FC36ED80E71E0FD77 " +
-                "051A201A24B07670EB94 ", blocks);
+                "051A201A24B07670EB94 02FFFEFFFF1A00 ", blocks);
+        }
+
+        [Fact]
+        public void Erase_that_the_bootloader_never_acknowledges_fails_the_update()
+        {
+            Wizard.SetUpMouse("bootloader");
+            StateHandler states = new StateHandler(eState.STATE_WAITING_USER1);
+            List<eEvent> seen = new List<eEvent>();
+            states.RaiseUpdaterEvent += (s, e) => seen.Add(e.Get());
+            Dll_interface mouse = new Dll_mouse();
+            BL_FSWinUsb bootloader = new BL_FSWinUsb(ref states, ref mouse);
+            bootloader.Init();
+
+            Wizard.Plug("none");
+            bootloader.DoUpdate();
+
+            Assert.Equal(new[] { eEvent.EVENT_BOOTLOADER_READY, eEvent.EVENT_ERASE_FLASH_START, eEvent.EVENT_ERASE_FLASH_FAIL, eEvent.EVENT_UPDATE_FAILED },
+                seen.Where(e => e != eEvent.EVENT_STATE_CHANGE).ToArray());
+        }
+
+        [Theory]
+        [InlineData("0.90", true)]
+        [InlineData("1.00", false)]
+        public void Update_button_switches_a_mouse_with_older_firmware_into_its_bootloader_and_programs_it(string version, bool programmed)
+        {
+            Wizard.SetUpMouse("mouse");
+            Environment.SetEnvironmentVariable("MOUSE_PID", "0010");
+            Environment.SetEnvironmentVariable("MOUSE_VERSION", version);
+            CLocalization.getInstance().setCulture("");
+            StateHandler states = new StateHandler(eState.STATE_WAITING_USER1);
+            List<eEvent> seen = new List<eEvent>();
+            states.RaiseUpdaterEvent += (s, e) => seen.Add(e.Get());
+            Dll_interface mouse = new Dll_mouse();
+            BL_Base bootloader = new BL_FSWinUsb(ref states, ref mouse);
+            DeviceUpdater updater = new DeviceUpdater(ref states, ref mouse, ref bootloader, 1.00);
+            DeviceListener listener = new DeviceListener();
+            updater.SubscribeEvents(ref listener);
+
+            states.DoEvent(eEvent.EVENT_UPDATE_BUTTON);
+
+            Assert.Equal(programmed ? eEvent.EVENT_UPDATE_FINISHED : eEvent.EVENT_FW_IS_CURRENT, seen.Last());
+            Assert.Equal(programmed ? "4420823C" : "00000000", BitConverter.ToString(File.ReadAllBytes(Wizard.FlashFile), 0x1A00, 4).Replace("-", ""));
         }
 
         [Fact]

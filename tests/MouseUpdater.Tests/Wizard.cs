@@ -20,13 +20,14 @@ namespace MouseUpdater.Tests
         public static readonly string FlashFile = Path.Combine(Path.GetTempPath(), "mouseupdater-test.flash");
 
         // The firmware's S1 records: address and data. The one at 0xF800 lies in the page that is
-        // never erased nor written.
+        // never erased nor written; the last is the reset vector, which is never written.
         public static readonly Tuple<int, string>[] Records =
         {
             Tuple.Create(0xF800, "0102030405060708"),
             Tuple.Create(0x1A00, "4420823CFDE6F1C26B30F90EC7DD01E4"),
             Tuple.Create(0x1A10, "887534A20F0B0D04C36ED80E71E0FD77"),
             Tuple.Create(0x1A20, "B07670EB94"),
+            Tuple.Create(0xFFFE, "1A00"),
         };
 
         // Mono posts Application.Exit's quit message to a window of the first UI thread, so every

@@ -77,13 +77,14 @@ namespace MouseUpdater.Tests
                 Assert.True(wizard.OnUi(() => wizard.Find("ButtonNext").Visible));
                 Assert.True(progress.Distinct().Count() > 10);
                 byte[] flash = File.ReadAllBytes(Wizard.FlashFile);
-                foreach (Tuple<int, string> record in Wizard.Records.Skip(1))
+                foreach (Tuple<int, string> record in Wizard.Records.Skip(1).Take(3))
                 {
                     Assert.Equal(record.Item2, BitConverter.ToString(flash, record.Item1, record.Item2.Length / 2).Replace("-", ""));
                 }
                 Assert.Equal(0xFF, flash[0x1200]);   // erased
                 Assert.Equal(0x00, flash[0x1000]);   // below the first erased address, 0x10B0
                 Assert.Equal(0x00, flash[0xF800]);   // the page that is never erased nor written
+                Assert.Equal(0x00, flash[0xFFFE]);   // the reset vector
             }
         }
 
