@@ -28,6 +28,8 @@ namespace MouseUpdater
             Height = bitmap.Height;
             //creating the form's region from the bitmap
             Region = BitmapToRegion.getRegionFast(bitmap, Color.White, 100);
+            bitmap.Dispose();
+            _graphics.Dispose();
         }
 
         private void Button1_Click(object sender, EventArgs e)
@@ -51,6 +53,8 @@ namespace MouseUpdater
             Graphics g = Graphics.FromHwnd(this.Handle);
             // Subtracting one keeps the right and bottom edges of the frame inside the form.
             g.DrawRectangle(p, 0, 0, this.Width-1, this.Height-1);
+            g.Dispose();
+            p.Dispose();
         }
 
         private void frmDawnMouseStep1_MouseDown(object sender, MouseEventArgs e)

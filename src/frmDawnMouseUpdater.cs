@@ -184,6 +184,8 @@ namespace MouseUpdater
             Width = bg.Width;
             Height = bg.Height;
             Region = BitmapToRegion.getRegionFast(bg, Color.White, 100);
+            bg.Dispose();
+            graphics.Dispose();
         }
 
         ~frmDawnMouseUpdater()
@@ -392,6 +394,8 @@ namespace MouseUpdater
             g.DrawRectangle(pen, progressBar.Left - 1, progressBar.Top - 1, progressBar.Width + 2, progressBar.Height + 2);
             pen.Width = 3;
             g.DrawRectangle(pen, 0, 0, this.Width - 1, this.Height - 1);
+            g.Dispose();
+            pen.Dispose();
         }
 
         private void OnDeviceStarted()

@@ -24,6 +24,8 @@ namespace MouseUpdater
             this.Height = bmp.Height;
             // The region is built from the scaled bitmap, so its shape matches the resized form.
             this.Region = BitmapToRegion.getRegionFast(bmp, Color.White, 100);
+            bmp.Dispose();
+            g.Dispose();
         }
 
         private void Button1_Click(object sender, EventArgs e)
@@ -41,6 +43,8 @@ namespace MouseUpdater
             // Using Width - 1 and Height - 1 keeps the right and bottom edges inside. A
             // 400-pixel-wide form gets x from 0 to 399.
             g.DrawRectangle(myPen, 0, 0, Width - 1, Height - 1);
+            g.Dispose();
+            myPen.Dispose();
         }
 
         #region Mouse Events
