@@ -127,6 +127,8 @@ namespace MouseUpdater
             Width = bg.Width;
             Height = bg.Height;
             Region = BitmapToRegion.getRegionFast(bg, Color.White, 100);
+            bg.Dispose();
+            graphics.Dispose();
         }
 
         
@@ -146,6 +148,8 @@ namespace MouseUpdater
             pen.Width = 3;
             Graphics g = Graphics.FromHwnd(this.Handle);
             g.DrawRectangle(pen, 0, 0, this.Width-1, this.Height-1);
+            g.Dispose();
+            pen.Dispose();
         }
 
         private void ButtonClose_Click(object sender, EventArgs e)

@@ -39,6 +39,8 @@ namespace MouseUpdater
             this.Width = image.Width;
             this.Height = image.Height;
             this.Region = BitmapToRegion.getRegionFast(image, Color.White, 100);
+            image.Dispose();
+            graphics.Dispose();
             #endregion
         }
 

@@ -131,6 +131,7 @@ namespace MouseUpdater
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "frmLinaMouseStep1";
             this.TransparencyKey = System.Drawing.Color.DeepPink;
+            this.Paint += new System.Windows.Forms.PaintEventHandler(this.frmLinaMouseStep1_Paint);
             this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.frmLinaMouseStep1_MouseDown);
             this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.frmLinaMouseStep1_MouseMove);
             this.ResumeLayout(false);

@@ -38,6 +38,8 @@ namespace MouseUpdater
             this.Width = bmp.Width;
             this.Height = bmp.Height;
             this.Region = BitmapToRegion.getRegionFast(bmp, Color.White, 100);
+            bmp.Dispose();
+            g.Dispose();
         }
 
         #region Button Liseteners
@@ -60,6 +62,8 @@ namespace MouseUpdater
             myPen.Width = 3;
             Graphics g = Graphics.FromHwnd(Handle);
             g.DrawRectangle(myPen, 0, 0, Width - 1, Height - 1);
+            g.Dispose();
+            myPen.Dispose();
         }
 
         #region Sets Localized Fonts

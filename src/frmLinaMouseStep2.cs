@@ -59,6 +59,8 @@ namespace MouseUpdater
             Width = bitmap.Width;
             Height = bitmap.Height;
             Region = BitmapToRegion.getRegionFast(bitmap, Color.White, 100);
+            bitmap.Dispose();
+            graphics.Dispose();
         }
 
         /// <summary>
@@ -88,6 +90,8 @@ namespace MouseUpdater
             // The width and height are reduced by 1 so the right and bottom lines stay inside the
             // window.
             graphics.DrawRectangle(pen, 0, 0, Width - 1, Height - 1);
+            graphics.Dispose();
+            pen.Dispose();
         }
 
         /// <summary>
@@ -347,6 +351,7 @@ namespace MouseUpdater
             FormBorderStyle = FormBorderStyle.None;
             Name = "frmLinaMouseStep2";
             TransparencyKey = Color.DeepPink;
+            Paint += frmLinaMouseStep2_Paint;
             MouseDown += frmLinaMouseStep2_MouseDown;
             MouseMove += frmLinaMouseStep2_MouseMove;
             ResumeLayout(false);

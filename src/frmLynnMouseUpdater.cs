@@ -41,6 +41,8 @@ internal partial class frmLynnMouseUpdater : Form
 
     // The window shape is cut from the scaled bitmap with Color.White as the key colour.
     this.Region = CustomShapedFormRegion.BitmapToRegion.getRegionFast(bmp, Color.White, 100);
+    bmp.Dispose();
+    g.Dispose();
   }
 
   ~frmLynnMouseUpdater()
@@ -226,6 +228,8 @@ internal partial class frmLynnMouseUpdater : Form
     p.Width = 3;
     // The outer border is inset by 1 so it stays inside Width and Height.
     g.DrawRectangle(p, 0, 0, this.Width-1, this.Height-1);
+    g.Dispose();
+    p.Dispose();
   }
   //~~~« Form Events »---
 

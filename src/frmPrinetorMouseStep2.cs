@@ -50,6 +50,8 @@ namespace MouseUpdater
             Width = bitmap.Width;
             Height = bitmap.Height;
             Region = BitmapToRegion.getRegionFast(bitmap, Color.White, 100);
+            bitmap.Dispose();
+            graphics.Dispose();
         }
 
         /// <summary>
@@ -80,6 +82,8 @@ namespace MouseUpdater
             // window. A 3-pixel pen is centred on the rectangle's edge, so part of each stroke is
             // clipped.
             graphics.DrawRectangle(pen, 0, 0, Width - 1, Height - 1);
+            graphics.Dispose();
+            pen.Dispose();
         }
 
         private void frmPrinetorMouseStep2_MouseDown(object sender, MouseEventArgs e)

@@ -189,6 +189,8 @@ namespace MouseUpdater
             this.Width = dpiBasedImage.Width;
             this.Height = dpiBasedImage.Height;
             this.Region = CustomShapedFormRegion.BitmapToRegion.getRegionFast(dpiBasedImage, Color.White,100);    
+            dpiBasedImage.Dispose();
+            g.Dispose();
         }
         ~frmPrinetorMouseUpdater()
         {
@@ -376,6 +378,8 @@ namespace MouseUpdater
             myPen.Width = 3.0f;
             // Width - 1 and Height - 1 keep the right and bottom edges inside the client area.
             g.DrawRectangle(myPen, 0, 0, this.Width - 1, this.Height - 1);
+            g.Dispose();
+            myPen.Dispose();
         }
         private void OnDeviceStarted()
         {
