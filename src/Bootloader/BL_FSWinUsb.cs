@@ -470,7 +470,7 @@ namespace MouseUpdater.Bootloader
                 high = (Convert.ToInt32(Mid(bufflng, 6, 2), 16)*256);
                 high = high + Convert.ToInt32(Mid(bufflng, 8, 2), 16);
 
-                float process = (float)((low) * divisor);
+                float process = (float)((low - addr_start) * divisor);
                 stateHandler.DoProgress(process);
 
                 // Blocks starting in 63488..63999 are not written, matching the page left
