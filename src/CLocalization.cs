@@ -82,8 +82,8 @@ namespace MouseUpdater
             }
             catch (Exception e)
             {
-                CLogger.getInstance().writeLog("Retrieve registry error: " + e.ToString(), 2);
-                CLogger.getInstance().writeLog("Setting to default resource (English)", 1);
+                CLogger.getInstance().writeLog("Retrieve registry error: " + e.ToString(), eLogLevel.LEVEL_ERROR);
+                CLogger.getInstance().writeLog("Setting to default resource (English)", eLogLevel.LEVEL_EXCESSIVE);
                 language = REGISTRY_ENGLISH;
             }
 
@@ -110,7 +110,7 @@ namespace MouseUpdater
             }
             catch ( Exception e )
             {
-                CLogger.getInstance().writeLog("Localization exception: " + e.ToString(), 2);
+                CLogger.getInstance().writeLog("Localization exception: " + e.ToString(), eLogLevel.LEVEL_ERROR);
                 return false;
             }
 

@@ -35,12 +35,7 @@ namespace MouseUpdater
             }
         }
 
-        public void writeLog(string text, int level = (int)eLogLevel.LEVEL_EXCESSIVE)
-        {
-            writeLog(text, (eLogLevel)level);
-        }
-
-        public void writeLog(string text, eLogLevel level)
+        public void writeLog(string text, eLogLevel level = eLogLevel.LEVEL_EXCESSIVE)
         {
             lock (padlock)
             {

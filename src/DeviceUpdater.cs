@@ -162,7 +162,7 @@ namespace MouseUpdater
 
         private void EnterBootloader()
         {
-            CLogger.getInstance().writeLog("EnterBootloader() start", 1);
+            CLogger.getInstance().writeLog("EnterBootloader() start", eLogLevel.LEVEL_EXCESSIVE);
             double version = device.GetVersion();
 
             System.Threading.Thread.Sleep(500);
@@ -172,7 +172,7 @@ namespace MouseUpdater
                 // A version equal to the target means no update is needed.
                 if (version != dbCheckVersion)
                 {
-                    CLogger.getInstance().writeLog("Entering Bootloader......", 1);
+                    CLogger.getInstance().writeLog("Entering Bootloader......", eLogLevel.LEVEL_EXCESSIVE);
                     device.EnterICP();
                     System.Threading.Thread.Sleep(500);
                 }
@@ -215,7 +215,7 @@ namespace MouseUpdater
                 // The switch fails after 20 tries.
                 if (i == 20 && version != 0)
                 {
-                    CLogger.getInstance().writeLog("Enter Bootloader - FAILED", 2);
+                    CLogger.getInstance().writeLog("Enter Bootloader - FAILED", eLogLevel.LEVEL_ERROR);
                     break;
                 }
                 if (Common.bExiting) break;
@@ -243,17 +243,17 @@ namespace MouseUpdater
         {
             if (device.GetDevice() == true)
             {
-                CLogger.getInstance().writeLog("Mamba Mouse detected(OnUpdaterStarted)", 1);
+                CLogger.getInstance().writeLog("Mamba Mouse detected(OnUpdaterStarted)", eLogLevel.LEVEL_EXCESSIVE);
                 stateHandler.DoEvent(eEvent.EVENT_DEVICE_START_START);
                 stateHandler.DoEvent(eEvent.EVENT_DEVICE_START_DONE);
             }
             else if (BLDevice.IsConnected() == true)
             {
-                CLogger.getInstance().writeLog("Bootloader detected(OnUpdaterStarted)", 1);
+                CLogger.getInstance().writeLog("Bootloader detected(OnUpdaterStarted)", eLogLevel.LEVEL_EXCESSIVE);
             }
             else
             {
-                CLogger.getInstance().writeLog("No Mamba Mouse detected(OnUpdaterStarted)", 1);
+                CLogger.getInstance().writeLog("No Mamba Mouse detected(OnUpdaterStarted)", eLogLevel.LEVEL_EXCESSIVE);
             }
         }
 

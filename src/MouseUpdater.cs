@@ -371,8 +371,8 @@ namespace MouseUpdater
             }
             catch (Exception e)
             {
-                CLogger.getInstance().writeLog("ProcesaArchivo error: " + e.ToString(), 2);
-                CLogger.getInstance().writeLog("Please check S19 file.", 2);
+                CLogger.getInstance().writeLog("ProcesaArchivo error: " + e.ToString(), eLogLevel.LEVEL_ERROR);
+                CLogger.getInstance().writeLog("Please check S19 file.", eLogLevel.LEVEL_ERROR);
                 return false;
             }
 
@@ -488,7 +488,7 @@ namespace MouseUpdater
 
                         if (TimeOut >= 20)
                         {
-                            CLogger.getInstance().writeLog("Checksum timeout", 1);
+                            CLogger.getInstance().writeLog("Checksum timeout", eLogLevel.LEVEL_EXCESSIVE);
                         }
 
                     }
@@ -520,7 +520,7 @@ namespace MouseUpdater
 
             if (iRetry >= CHECKSUM_MAX_RETRY)
             {
-                CLogger.getInstance().writeLog("Programming error.", 2);
+                CLogger.getInstance().writeLog("Programming error.", eLogLevel.LEVEL_ERROR);
             }
 
             // True only when every frame has been used up and the last frame, or the frame limit,

@@ -243,7 +243,7 @@ namespace MouseUpdater
             {
                 // Exceptions from the transition or from any handler are logged and swallowed, so
                 // callers of DoEvent never see them.
-                CLogger.getInstance().writeLog(exc.Message.ToString(), 2);
+                CLogger.getInstance().writeLog(exc.Message.ToString(), eLogLevel.LEVEL_ERROR);
             }
         }
 

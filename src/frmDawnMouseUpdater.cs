@@ -280,7 +280,7 @@ namespace MouseUpdater
             Common.ResetProgressBar(ref progressBar);
             this.Refresh(); //force screen updates
             stateHandler.DoEvent(eEvent.EVENT_UPDATE_BUTTON);           
-            CLogger.getInstance().writeLog("ButtonUpdate() start", 1);
+            CLogger.getInstance().writeLog("ButtonUpdate() start", eLogLevel.LEVEL_EXCESSIVE);
         }
 
         private void ButtonNext_Click(object sender, EventArgs e)
@@ -474,7 +474,7 @@ namespace MouseUpdater
             }
             ButtonClose_Show(true);
             
-            CLogger.getInstance().writeLog("Update Done", 1);
+            CLogger.getInstance().writeLog("Update Done", eLogLevel.LEVEL_EXCESSIVE);
 
             this.Refresh(); //force screen updates
         }

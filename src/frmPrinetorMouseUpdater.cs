@@ -264,7 +264,7 @@ namespace MouseUpdater
             // work begins.
             this.Refresh();
             stateHandler.DoEvent(eEvent.EVENT_UPDATE_BUTTON);
-            CLogger.getInstance().writeLog("ButtonUpdate() start", 1);
+            CLogger.getInstance().writeLog("ButtonUpdate() start", eLogLevel.LEVEL_EXCESSIVE);
         }        
         private void ButtonNext_Click(object sender, EventArgs e)
         {
@@ -447,7 +447,7 @@ namespace MouseUpdater
                 ButtonNext.Focus();
             }
             ButtonClose_Show(true);
-            CLogger.getInstance().writeLog("Update Done", 1);
+            CLogger.getInstance().writeLog("Update Done", eLogLevel.LEVEL_EXCESSIVE);
             this.Refresh();
 
         }
