@@ -216,8 +216,8 @@ namespace MouseUpdater
         /// </summary>
         public void DoProgress(float newPercent)
         {
-            ProgressEvent updaterEvent = new ProgressEvent(newPercent);
-            this.OnRaiseProgressEvent(updaterEvent);
+            ProgressEvent progressEvent = new ProgressEvent(newPercent);
+            this.OnRaiseProgressEvent(progressEvent);
         }
 
         //EVENT-HANDLING METHODS

@@ -147,7 +147,7 @@ namespace MouseUpdater
             FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             Name = "frmDawnMouseStep1";
             TransparencyKey = System.Drawing.Color.DeepPink;
-            Paint += new System.Windows.Forms.PaintEventHandler(frmDawnMouseStep2_Paint);
+            Paint += new System.Windows.Forms.PaintEventHandler(frmDawnMouseStep1_Paint);
             MouseDown += new System.Windows.Forms.MouseEventHandler(frmDawnMouseStep1_MouseDown);
             MouseMove += new System.Windows.Forms.MouseEventHandler(frmDawnMouseStep1_MouseMove);
             ResumeLayout(false);

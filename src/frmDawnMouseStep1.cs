@@ -44,7 +44,7 @@ namespace MouseUpdater
             Application.Exit();
         }
 
-        private void frmDawnMouseStep2_Paint(object sender,PaintEventArgs e)
+        private void frmDawnMouseStep1_Paint(object sender,PaintEventArgs e)
         {
             //Graphics format
             Brush b = Brushes.Lime;

@@ -106,7 +106,7 @@ namespace MouseUpdater
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "frmFinishLynnUpdater";
             this.TransparencyKey = System.Drawing.Color.DeepPink;
-            this.Paint += new System.Windows.Forms.PaintEventHandler(this.frmFinishPrinetorUpdater_Paint);
+            this.Paint += new System.Windows.Forms.PaintEventHandler(this.frmFinishLynnUpdater_Paint);
             this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.frmFinishLynnUpdater_MouseDown);
             this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.frmFinishLynnUpdater_MouseMove);
             this.ResumeLayout(false);
@@ -141,7 +141,7 @@ namespace MouseUpdater
         /// The border is drawn to Width-1 and Height-1 so its right and bottom edges stay inside
         /// the window.
         /// </summary>
-        private void frmFinishPrinetorUpdater_Paint(object sender, PaintEventArgs e)
+        private void frmFinishLynnUpdater_Paint(object sender, PaintEventArgs e)
         {
             Brush brush = System.Drawing.Brushes.Lime;
             Pen pen = new Pen(brush);

@@ -133,10 +133,10 @@ namespace MouseUpdater
       this.MaximizeBox = false;
       this.Name = "frmLynnMouseUpdater";
       this.TransparencyKey = System.Drawing.Color.DeepPink;
-      this.Load += new System.EventHandler(this.frmPrinetorMouseUpdater_Load);
-      this.Paint += new System.Windows.Forms.PaintEventHandler(this.frmPrinetorMouseUpdater_Paint);
+      this.Load += new System.EventHandler(this.frmLynnMouseUpdater_Load);
+      this.Paint += new System.Windows.Forms.PaintEventHandler(this.frmLynnMouseUpdater_Paint);
       this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.frmLynnMouseUpdater_MouseDown);
-      this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmPrinetorMouseUpdater_FormClosing);
+      this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmLynnMouseUpdater_FormClosing);
       this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.frmLynnMouseUpdater_MouseMove);
       this.ResumeLayout(false);
 

@@ -175,7 +175,7 @@ internal partial class frmLynnMouseUpdater : Form
   //~~~« UI Control Show Logic »---
 
   //---« Form Events »--- 
-  private void frmPrinetorMouseUpdater_Load(object sender, EventArgs e)
+  private void frmLynnMouseUpdater_Load(object sender, EventArgs e)
   {
     // Handlers are attached and both VID/PIDs registered before the listener starts and before the
     // first DoEvent, so events raised during startup reach this form.
@@ -205,7 +205,7 @@ internal partial class frmLynnMouseUpdater : Form
     }
   }
 
-  private void frmPrinetorMouseUpdater_FormClosing(object sender, FormClosingEventArgs e)
+  private void frmLynnMouseUpdater_FormClosing(object sender, FormClosingEventArgs e)
   {
     // Teardown mirrors Load. The state handler is passed in and can outlive this form, so the
     // handlers are detached to keep a closed form from receiving its events.
@@ -217,7 +217,7 @@ internal partial class frmLynnMouseUpdater : Form
     stateHandler.RaiseProgressEvent -= HandleProgressEvent;
   }
 
-  private void frmPrinetorMouseUpdater_Paint(object sender, PaintEventArgs e)
+  private void frmLynnMouseUpdater_Paint(object sender, PaintEventArgs e)
   {
     Brush b = Brushes.Lime;
     Pen p = new Pen(b);

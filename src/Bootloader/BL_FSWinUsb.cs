@@ -252,8 +252,8 @@ namespace MouseUpdater.Bootloader
             for (Addr = addr_start; Addr <= addr_end; Addr += 512)
             {
                 CLogger.getInstance().writeLog("Erasing flash...");
-                float process = (float)((float)(Addr - addr_start) * divisor);
-                stateHandler.DoProgress(process);
+                float progress = (float)((float)(Addr - addr_start) * divisor);
+                stateHandler.DoProgress(progress);
 
                 low = Addr;
                 // The Value field carries the last address of the page, e.g. page 4096 gives 4607.
@@ -470,8 +470,8 @@ namespace MouseUpdater.Bootloader
                 high = (Convert.ToInt32(Mid(bufflng, 6, 2), 16)*256);
                 high = high + Convert.ToInt32(Mid(bufflng, 8, 2), 16);
 
-                float process = (float)((low - addr_start) * divisor);
-                stateHandler.DoProgress(process);
+                float progress = (float)((low - addr_start) * divisor);
+                stateHandler.DoProgress(progress);
 
                 // Blocks starting in 63488..63999 are not written, matching the page left
                 // unerased.
