@@ -311,9 +311,7 @@ namespace MouseUpdater
                         // about 11 s. Float accumulation can change the exact count by one.
                         for (float i = 0; i <= MAX_SIM_COUNT; i += 0.01f)
                         {
-                            float temp = 1;
-                            float progress = (i) * temp;
-                            stateHandler.DoProgress(progress);
+                            stateHandler.DoProgress(i);
                             System.Threading.Thread.Sleep(100);
                         }
                         stateHandler.DoEvent(eEvent.EVENT_UPDATE_FINISHED);

@@ -32,7 +32,7 @@ namespace MouseUpdater
 
                 // Gets the tray executable's full path from the first matching process, so
                 // ReviveSystray can start it again later.
-                GetModuleFileNameEx(processes[0].Handle, IntPtr.Zero, path, (int)path.Capacity);
+                GetModuleFileNameEx(processes[0].Handle, IntPtr.Zero, path, path.Capacity);
 
                 sysTrayPath = path.ToString();
             }
@@ -69,7 +69,7 @@ namespace MouseUpdater
             {
                 string path = Path.GetDirectoryName(sysTrayPath);
 
-                ShellExecute(IntPtr.Zero, "open", sysTrayPath, "0", path, (int)0);
+                ShellExecute(IntPtr.Zero, "open", sysTrayPath, "0", path, 0);
 
                 Thread.Sleep(1000);
             }

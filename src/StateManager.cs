@@ -144,9 +144,7 @@ namespace MouseUpdater
         /// </summary>
         private eState Next(eEvent triggerEvent)        //STATE TRANSITION FUNCTION
         {
-            eEvent evt = triggerEvent;              //Accept current event
-
-            switch (evt)
+            switch (triggerEvent)
             {
                 case eEvent.EVENT_STARTED:
                 case eEvent.EVENT_BOOTLOADER_DETECT:
@@ -243,7 +241,7 @@ namespace MouseUpdater
             {
                 // Exceptions from the transition or from any handler are logged and swallowed, so
                 // callers of DoEvent never see them.
-                CLogger.getInstance().writeLog(exc.Message.ToString(), eLogLevel.LEVEL_ERROR);
+                CLogger.getInstance().writeLog(exc.Message, eLogLevel.LEVEL_ERROR);
             }
         }
 

@@ -15,8 +15,6 @@ namespace MouseUpdater
             // DpiX comes from this form's own window, so the background bitmap is scaled to the
             // DPI that window sees.
             Graphics g = Graphics.FromHwnd(Handle);
-            var width = Screen.PrimaryScreen.Bounds.Width;
-            var height = Screen.PrimaryScreen.Bounds.Height;
             Size scaledSize = BitmapToRegion.GetNewSize((int)g.DpiX);
             Bitmap bmp = new Bitmap(BackgroundImage, scaledSize);
             this.FormBorderStyle = FormBorderStyle.None;

@@ -27,8 +27,6 @@ namespace MouseUpdater
             #region Region Section
             Graphics graphics = Graphics.FromHwnd(this.Handle); // graphics object from Form 
 
-            Rectangle screenRectangle = Screen.PrimaryScreen.Bounds;
-            Size sz = new Size(screenRectangle.Width, Screen.PrimaryScreen.Bounds.Height);
 
             Size newSize = BitmapToRegion.GetNewSize((int)graphics.DpiX);
             Bitmap image = new Bitmap(this.BackgroundImage, newSize);

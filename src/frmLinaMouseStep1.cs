@@ -28,8 +28,6 @@ namespace MouseUpdater
             }
 
             Graphics g = Graphics.FromHwnd(Handle);
-            var width = Screen.PrimaryScreen.Bounds.Width;
-            var height = Screen.PrimaryScreen.Bounds.Height;
             // Scales the background to this window's DPI. The form is then sized to the bitmap and
             // shaped from it.
             Size scaledSize = BitmapToRegion.GetNewSize((int)g.DpiX);

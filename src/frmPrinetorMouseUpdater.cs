@@ -179,8 +179,6 @@ namespace MouseUpdater
             // Setting up region of window
             
             Graphics g = Graphics.FromHwnd(this.Handle);
-            Rectangle bounds = Screen.PrimaryScreen.Bounds;
-            Size screenSize = new Size(bounds.Width, Screen.PrimaryScreen.Bounds.Height);
             // The window size comes from the DPI-scaled background, so the region built from that
             // bitmap lines up with the form.
             Size dpiBasedSize = CustomShapedFormRegion.BitmapToRegion.GetNewSize((int)g.DpiX);
@@ -368,7 +366,7 @@ namespace MouseUpdater
         }
         private void frmPrinetorMouseUpdater_Paint(object sender, PaintEventArgs e)
         {          
-            Brush aBrush = (Brush)Brushes.Lime;
+            Brush aBrush = Brushes.Lime;
             Pen myPen = new Pen(aBrush);
             myPen.Width = 2.0F;
             Graphics g = Graphics.FromHwnd(this.Handle);

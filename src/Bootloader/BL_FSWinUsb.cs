@@ -252,7 +252,7 @@ namespace MouseUpdater.Bootloader
             for (Addr = addr_start; Addr <= addr_end; Addr += 512)
             {
                 CLogger.getInstance().writeLog("Erasing flash...");
-                float progress = (float)((float)(Addr - addr_start) * divisor);
+                float progress = (Addr - addr_start) * divisor;
                 stateHandler.DoProgress(progress);
 
                 low = Addr;
@@ -276,7 +276,6 @@ namespace MouseUpdater.Bootloader
                     iTries = 0;
                     byte[] data = new byte[8];
                     int j = 0;
-                    int susCounter = 0;
                     // Each page gets up to 3 delete requests, each followed by up to 20 status
                     // polls for the 0x01 acknowledgement.
                     while (!bAcked && iTries < 3)
@@ -290,7 +289,6 @@ namespace MouseUpdater.Bootloader
                                 {
                                     bAcked = true;
                                     j = 0;
-                                    susCounter++;
                                 }
                             }
                         }
@@ -348,7 +346,7 @@ namespace MouseUpdater.Bootloader
             for (dwLine = 0; dwLine < dwLines; dwLine++)
             {
                 // Set progress
-                stateHandler.DoProgress((float)dwLine * divisor);
+                stateHandler.DoProgress(dwLine * divisor);
            
                 line = device.GetFwLine(dwLine);
                 if (line == null)
@@ -470,7 +468,7 @@ namespace MouseUpdater.Bootloader
                 high = (Convert.ToInt32(Mid(bufflng, 6, 2), 16)*256);
                 high = high + Convert.ToInt32(Mid(bufflng, 8, 2), 16);
 
-                float progress = (float)((low - addr_start) * divisor);
+                float progress = (low - addr_start) * divisor;
                 stateHandler.DoProgress(progress);
 
                 // Blocks starting in 63488..63999 are not written, matching the page left
@@ -489,7 +487,7 @@ namespace MouseUpdater.Bootloader
 
                         string k = Mid(bufflng, ((j * 2) + 10), 2);
                         if (k != "")
-                            data[j] = (byte)byte.Parse(k, System.Globalization.NumberStyles.AllowHexSpecifier);
+                            data[j] = byte.Parse(k, System.Globalization.NumberStyles.AllowHexSpecifier);
                     }
                     bAcked = false;
                     iTries = 0;
